@@ -31,12 +31,16 @@ public class PlayerCharacterBase : CharacterBase
 
     public float preAttackTime = 1.0f;
     public float postAttackTime = 1.0f;
+    public float preferredAttackDistance = 1.5f;
+    public float maxAttackDistance = 2.5f;
 
     /// <summary>
     /// The heal delays are whole seconds, unlike the float attack timings.
     /// </summary>
     public int preHealTimer = 1;
     public int postHealTimer = 1;
+    public float preferredHealDistance = 1.0f;
+    public float maxHealDistance = 2.0f;
 
     public bool debugDisableTransitioning = false;
 

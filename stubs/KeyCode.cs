@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: the keys the game reads.
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        A,
+        D,
+        S,
+        W,
+        LeftShift,
+    }
+}
