@@ -154,7 +154,7 @@ public class PlayerCharacterBase : CharacterBase
             m_StaminaTimer += Time.deltaTime;
             if (m_StaminaTimer >= 10.0f)
             {
-                currentStamina += 1.0f;
+                currentStamina = Mathf.Min(currentStamina + 1.0f, maxStaminaValue);
                 m_StaminaTimer = 0.0f;
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.AI): a nav agent that walks a straight path to its
-// destination at its speed, or moves by a velocity that code sets.
+// destination at its speed, or moves by a velocity that code sets. The navmesh is the flat ground, so
+// paths run in the x-z plane at the agent's own height.
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
@@ -27,9 +28,16 @@ namespace UnityEngine.AI
         /// <summary>
         /// The distance to the destination while a path is set, else 0.
         /// </summary>
-        public float remainingDistance => m_Destination.HasValue ? Vector3.Distance(transform.position, m_Destination.Value) : 0;
+        public float remainingDistance => Vector3.Distance(transform.position, steeringTarget);
 
-        public Vector3 steeringTarget => m_Destination ?? transform.position;
+        public Vector3 steeringTarget
+        {
+            get
+            {
+                Vector3 t_Position = transform.position;
+                return m_Destination.HasValue ? new Vector3(m_Destination.Value.x, t_Position.y, m_Destination.Value.z) : t_Position;
+            }
+        }
 
         public bool SetDestination(Vector3 p_Target)
         {
@@ -54,7 +62,7 @@ namespace UnityEngine.AI
             }
             else if (m_Destination.HasValue && !isStopped)
             {
-                Vector3 t_Offset = m_Destination.Value - transform.position;
+                Vector3 t_Offset = steeringTarget - transform.position;
                 m_Velocity = t_Offset.magnitude <= speed * p_DeltaTime ? t_Offset / p_DeltaTime : t_Offset.normalized * speed;
                 transform.position += m_Velocity * p_DeltaTime;
             }
