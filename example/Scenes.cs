@@ -31,7 +31,7 @@ public static class Scenes
         t_Menu.highscoreText = Child(t_Canvas, "ScoreText").AddComponent<TextMeshProUGUI>();
     }
 
-    private static void BuildGame()
+    public static void BuildGame()
     {
         // World comes first: the player registers with World.instance in its Awake.
         var t_World = new GameObject("World").AddComponent<World>();
@@ -165,7 +165,7 @@ public static class Scenes
     /// An enemy with no behaviour (a plain villager, who idles) and a graphic carrying the animation
     /// controller, faces, random looks and voice.
     /// </summary>
-    private static EnemyBase MakeEnemy(GameObject p_Piece, string p_Name, Vector3 p_Position)
+    public static EnemyBase MakeEnemy(GameObject p_Piece, string p_Name, Vector3 p_Position)
     {
         var t_Object = Child(p_Piece, p_Name, p_Position);
         t_Object.AddComponent<NavMeshAgent>();
@@ -190,7 +190,7 @@ public static class Scenes
         return t_Enemy;
     }
 
-    private static T Behave<T>(EnemyBase p_Enemy) where T : EnemyBehaviourBase, new()
+    public static T Behave<T>(EnemyBase p_Enemy) where T : EnemyBehaviourBase, new()
     {
         var t_Behaviour = p_Enemy.gameObject.AddComponent<T>();
         p_Enemy.defaultBehaviour = t_Behaviour;
