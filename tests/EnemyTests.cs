@@ -191,19 +191,17 @@ public class EnemyTests
             for (var i = 0; i < t_Guards.Count; i++)
             {
                 int t_Index = System.Array.IndexOf(t_Guards[i].lookDirections, t_Guards[i].GetComponent<EnemyBase>().currentViewDirection);
-                if (t_Index >= 0 && (t_Turns[i].Count == 0 || t_Turns[i].Last() != t_Index || t_Step % 5 == 0))
+                if (t_Index >= 0 && (t_Turns[i].Count == 0 || t_Turns[i].Last() != t_Index))
                 {
                     t_Turns[i].Add(t_Index);
                 }
             }
         }
 
-        var t_Linear  = t_Turns[0].Distinct().Count() == 4 ? t_Turns[0].Zip(t_Turns[0].Skip(1)).Where(p_Pair => p_Pair.First != p_Pair.Second).ToList() : null;
-        var t_Inverse = t_Turns[1].Zip(t_Turns[1].Skip(1)).Where(p_Pair => p_Pair.First != p_Pair.Second).ToList();
-        Assert.True(t_Linear.Count > 20);
-        Assert.All(t_Linear, p_Pair => Assert.Equal((p_Pair.First + 1) % 4, p_Pair.Second));
-        Assert.True(t_Inverse.Count > 20);
-        Assert.All(t_Inverse, p_Pair => Assert.Equal((p_Pair.First + 3) % 4, p_Pair.Second));
+        Assert.True(t_Turns[0].Count > 20);
+        Assert.All(t_Turns[0].Zip(t_Turns[0].Skip(1)), p_Turn => Assert.Equal((p_Turn.First + 1) % 4, p_Turn.Second));
+        Assert.All(t_Turns[1].Zip(t_Turns[1].Skip(1)), p_Turn => Assert.Equal((p_Turn.First + 3) % 4, p_Turn.Second));
+        Assert.Equal(t_Turns[0].Count, t_Turns[2].Count);
         Assert.Equal(4, t_Turns[2].Distinct().Count());
 
         var t_Post = t_Guards[0].transform.position;
