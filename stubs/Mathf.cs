@@ -55,19 +55,14 @@ namespace UnityEngine
             return p_T * p_T * p_T * (p_T * (p_T * 6 - 15) + 10);
         }
 
+        /// <summary>
+        /// One of eight directions, 45 degrees apart and none along an axis, so the noise also varies
+        /// along a line where one coordinate is whole.
+        /// </summary>
         private static float Gradient(int p_Hash, float p_X, float p_Y)
         {
-            switch (p_Hash & 7)
-            {
-                case 0: return p_X + p_Y;
-                case 1: return -p_X + p_Y;
-                case 2: return p_X - p_Y;
-                case 3: return -p_X - p_Y;
-                case 4: return p_X;
-                case 5: return -p_X;
-                case 6: return p_Y;
-                default: return -p_Y;
-            }
+            double t_Angle = Math.PI / 8 + (p_Hash & 7) * Math.PI / 4;
+            return (float)(Math.Cos(t_Angle) * p_X + Math.Sin(t_Angle) * p_Y);
         }
 
         private static int[] MakePermutation()
