@@ -158,6 +158,7 @@ public class SceneryTests
         {
             t_Guard = Scenes.Behave<EnemyBehaviourGuard>(Enemy("Guard", new Vector3(60, 0, 0)));
             t_Roam  = Scenes.Behave<EnemyBehaviourRoam>(Enemy("Roamer", new Vector3(150, 0, 0)));
+            t_Roam.maxSingleStepRoamDistance = 7;
             foreach (var t_Mode in new[] { EnemyBehaviourPatrol.e_PatrolMode.Loop, EnemyBehaviourPatrol.e_PatrolMode.Mirror })
             {
                 var t_Patrol = Scenes.Behave<EnemyBehaviourPatrol>(Enemy("Patrol", new Vector3(90 + 30 * t_Patrols.Count, 0, 0)));
