@@ -83,11 +83,6 @@ namespace UnityEngine
             return new Quaternion((t_Z.x + t_X.z) / t_Sz, (t_Z.y + t_Y.z) / t_Sz, 0.25f * t_Sz, (t_X.y - t_Y.x) / t_Sz);
         }
 
-        public static Quaternion LookRotation(Vector3 p_Forward)
-        {
-            return LookRotation(p_Forward, Vector3.up);
-        }
-
         public static Quaternion Inverse(Quaternion p_Rotation)
         {
             float t_Norm = p_Rotation.x * p_Rotation.x + p_Rotation.y * p_Rotation.y + p_Rotation.z * p_Rotation.z + p_Rotation.w * p_Rotation.w;

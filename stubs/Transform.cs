@@ -15,7 +15,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
         }
 
         public int childCount
