@@ -351,7 +351,7 @@ public class EnemyBase : CharacterBase
         // Reinforcements are called only if a body is actually that close.
         if (currentTargetPosition != null)
         {
-            if (agent.remainingDistance < bodyObserveDistance)
+            if (!agent.pathPending && agent.remainingDistance < bodyObserveDistance)
             {
                 currentState = e_State.Guard;
                 if (FindBodiesInRadius(bodyObserveDistance).Count > 0)
@@ -432,7 +432,7 @@ public class EnemyBase : CharacterBase
 
         // Searching ends only when suspicion has nearly drained and the agent is within 2 units of
         // its destination.
-        if (susAmount < 10 && agent.remainingDistance < 2.0f)
+        if (susAmount < 10 && !agent.pathPending && agent.remainingDistance < 2.0f)
         {
             agent.isStopped       = true;
             currentTargetPosition = null;

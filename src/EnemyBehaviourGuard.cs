@@ -62,7 +62,7 @@ public class EnemyBehaviourGuard : EnemyBehaviourBase
     {
         // Farther than 1 unit from the post counts as travelling; the enemy faces its movement and
         // re-paths if the path goes stale.
-        if (p_Enemy.agent.remainingDistance > 1.0f)
+        if (p_Enemy.agent.pathPending || p_Enemy.agent.remainingDistance > 1.0f)
         {
             p_Enemy.UpdateCurrentViewViaNavmesh();
             if (p_Enemy.agent.isPathStale)

@@ -44,7 +44,7 @@ public class EnemyBehaviourRoam : EnemyBehaviourBase
         p_Enemy.UpdateCurrentViewViaNavmesh();
 
         // Within 2 units counts as arrived; clearing the target makes the next tick pick another.
-        if (p_Enemy.agent.remainingDistance < 2)
+        if (!p_Enemy.agent.pathPending && p_Enemy.agent.remainingDistance < 2)
         {
             p_Enemy.agent.isStopped = true;
             p_Enemy.currentTargetPosition = null;

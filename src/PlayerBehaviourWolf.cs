@@ -73,7 +73,7 @@ public class PlayerBehaviourWolf : PlayerBehaviourBase
 
         // Within 2 units the agent stops and the target clears, so a fresh roam target is picked
         // next tick.
-        if (m_PlayerCharacter.agent.remainingDistance < 2.0f)
+        if (!m_PlayerCharacter.agent.pathPending && m_PlayerCharacter.agent.remainingDistance < 2.0f)
         {
             m_PlayerCharacter.agent.isStopped = true;
             m_CurrentTargetPosition = null;

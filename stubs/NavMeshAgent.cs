@@ -15,6 +15,11 @@ namespace UnityEngine.AI
 
         public bool isPathStale => false;
 
+        /// <summary>
+        /// Paths are made at once in SetDestination, so none is ever pending.
+        /// </summary>
+        public bool pathPending => false;
+
         public Vector3 velocity
         {
             get { return m_Velocity; }
