@@ -151,7 +151,7 @@ public class EnemyBase : CharacterBase
 
             // Outside Attack the timer only runs down. Holding it at -1 means the first Attack
             // step shouts at once instead of waiting out an old interval.
-            m_ShoutTimer -= Time.fixedDeltaTime;
+            m_ShoutTimer -= currentState == e_State.Attack ? 0.0f : Time.fixedDeltaTime;
             if (m_ShoutTimer < 0)
             {
                 m_ShoutTimer = -1.0f;
