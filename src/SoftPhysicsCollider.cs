@@ -22,9 +22,8 @@ public class SoftPhysicsCollider : MonoBehaviour
             if (t_Collider.TryGetComponent(out SoftPhysicsObject t_SoftPhysicsObject))
             {
                 float t_ClosestDistance = Vector3.Distance(t_Collider.ClosestPoint(transform.position), transform.position);
-                // Division binds before subtraction here, so the value is radius - (distance /
-                // radius).
-                t_SoftPhysicsObject.Collide(t_PositionDifference, m_CollisionRadius - t_ClosestDistance / m_CollisionRadius);
+                // 1 at the centre, falling to 0 at the edge of the radius.
+                t_SoftPhysicsObject.Collide(t_PositionDifference, (m_CollisionRadius - t_ClosestDistance) / m_CollisionRadius);
             }
         }
     }
