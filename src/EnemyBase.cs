@@ -515,6 +515,7 @@ public class EnemyBase : CharacterBase
             Vector3 playerPosition = World.instance.playerCharacter.transform.position;
             if (PositionVisible(playerPosition, susDistance) || PositionWithinRange(playerPosition, 5.0f))
             {
+                sussMod = 0;
                 // The path is recomputed only when the player has moved more than about 1.4 units
                 // (squared distance 2).
                 if ((playerPosition - currentTargetPosition.Value).sqrMagnitude > 2.0f)

@@ -71,6 +71,13 @@ public class EnemyTests
         Assert.True(RunUntil(() => t_Guard.currentState == EnemyBase.e_State.Attack, 1));
         Run(0.2f);
         player.transform.position = new Vector3(-60, 0, 0);
+        Run(0.2f);
+        player.transform.position = Vector3.zero;
+        Run(0.1f);
+        var t_SeenAgain = t_Guard.susAmount;
+        Run(1);
+        Assert.Equal((EnemyBase.e_State.Attack, t_SeenAgain), (t_Guard.currentState, t_Guard.susAmount));
+        player.transform.position = new Vector3(-60, 0, 0);
 
         Assert.True(RunUntil(() => t_Guard.currentState == EnemyBase.e_State.Search, 2));
         Assert.Equal(Vector3.zero, t_Guard.currentTargetPosition);
