@@ -323,11 +323,11 @@ public class EnemyBase : CharacterBase
 
         while (currentState == e_State.Investigate)
         {
-            yield return Update_InvestigateStateState();
+            yield return Update_InvestigateState();
         }
     }
 
-    protected virtual IEnumerator Update_InvestigateStateState()
+    protected virtual IEnumerator Update_InvestigateState()
     {
         if (PositionVisible(World.instance.playerCharacter.transform.position, attentionDistance))
         {

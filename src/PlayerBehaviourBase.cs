@@ -42,11 +42,11 @@ public abstract class PlayerBehaviourBase : MonoBehaviour
     {
         while (m_PlayerCharacter.currentState == PlayerCharacterBase.e_State.TrapInteraction)
         {
-            yield return Update_TrapInteractionStateState();
+            yield return Update_TrapInteractionState();
         }
     }
     
-    public virtual IEnumerator Update_TrapInteractionStateState()
+    public virtual IEnumerator Update_TrapInteractionState()
     {
         yield return new WaitForFixedUpdate();
     }
