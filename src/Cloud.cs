@@ -7,7 +7,7 @@ public class Cloud : MonoBehaviour
 {
     public Vector2       minMaxSize;
     public GameObject[] possibleClouds;
-    private float       t_Movement;
+    private float       m_Movement;
 
     private void Start()
     {
@@ -22,12 +22,12 @@ public class Cloud : MonoBehaviour
         var t_Size = Random.Range(minMaxSize.x, minMaxSize.y);
         transform.localScale = new Vector3(t_Size, t_Size, t_Size);
 
-        t_Movement = Random.Range(-3f, 3f);
+        m_Movement = Random.Range(-3f, 3f);
     }
 
     private void Update()
     {
         // Drifts up to 3 units a second left or right, independent of the spawner.
-        transform.position += new Vector3(t_Movement, 0, 0) * Time.deltaTime;
+        transform.position += new Vector3(m_Movement, 0, 0) * Time.deltaTime;
     }
 }
