@@ -13,11 +13,11 @@ public class Cloud : MonoBehaviour
     {
         // Integer Random.Range excludes the maximum, so every index is valid; an empty array
         // throws.
-        var t_ChoosenCloud = Random.Range(0, possibleClouds.Length);
+        var t_ChosenCloud = Random.Range(0, possibleClouds.Length);
         foreach (var t_PossibleCloud in possibleClouds)
             t_PossibleCloud.SetActive(false);
 
-        possibleClouds[t_ChoosenCloud].SetActive(true);
+        possibleClouds[t_ChosenCloud].SetActive(true);
 
         var t_Size = Random.Range(minMaxSize.x, minMaxSize.y);
         transform.localScale = new Vector3(t_Size, t_Size, t_Size);

@@ -10,7 +10,7 @@ public class Weather : MonoBehaviour
     public float          minWindStrengthDuration = 1.8f;
     public float          maxWindStrnegthDuration = 3.6f;
     private float          m_StrengthDuration;
-    private float          m_NewStrentgh;
+    private float          m_NewStrength;
     private float          m_Timer;
 
     private void Start()
@@ -31,7 +31,7 @@ public class Weather : MonoBehaviour
         // Can start a fade while one still runs; both then write windStrength each frame.
         if (m_Timer >= m_StrengthDuration)
         {
-            StartCoroutine(FadeSound(m_NewStrentgh, fadeTime));
+            StartCoroutine(FadeWindStrength(m_NewStrength, fadeTime));
 
             GenerateNewStrength();
             m_Timer = 0f;
@@ -40,16 +40,16 @@ public class Weather : MonoBehaviour
 
     private void GenerateNewStrength()
     {
-        m_NewStrentgh           = Random.value;
+        m_NewStrength           = Random.value;
         // Adds fadeTime so the fade finishes before the next target is picked.
         m_StrengthDuration = Random.Range(minWindStrengthDuration, maxWindStrnegthDuration) + fadeTime;
     }
 
     /// <summary>
-    /// Lerps from the current strength to p_EndVolume over p_FadeTime; the last frame's ratio may
-    /// pass 1, and Lerp clamps it.
+    /// Lerps from the current strength to p_EndStrength over p_FadeTime; the last frame's ratio
+    /// may pass 1, and Lerp clamps it.
     /// </summary>
-    public static IEnumerator FadeSound(float p_EndVolume, float p_FadeTime)
+    public static IEnumerator FadeWindStrength(float p_EndStrength, float p_FadeTime)
     {
         var t_CurrentTime = 0f;
         var t_Start       = windStrength;
@@ -57,7 +57,7 @@ public class Weather : MonoBehaviour
         while (t_CurrentTime < p_FadeTime)
         {
             t_CurrentTime += Time.deltaTime;
-            windStrength  =  Mathf.Lerp(t_Start, p_EndVolume, t_CurrentTime / p_FadeTime);
+            windStrength  =  Mathf.Lerp(t_Start, p_EndStrength, t_CurrentTime / p_FadeTime);
             yield return null;
         }
     }
