@@ -49,7 +49,6 @@ public class BushPhysics : SoftPhysicsObject
             // e.g. x = 1, bend 30 gives -30 degrees.
             var t_BendAngle = -m_PreviousCollision.x * collisionBend;
             m_SideAngle                 = Mathf.Lerp(m_SideAngle, t_BendAngle, Time.deltaTime * 3);
-            var t_Influence = m_PreviousCollision.magnitude;
             t_ExtraCollisionRustleValue = Mathf.PerlinNoise(m_RandomAnimationOffset + Time.time * collisionRustleSpeed, 0f) - 0.5f;
 
         }

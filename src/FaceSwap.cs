@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class FaceSwap : MonoBehaviour
 {
-    private DayNightCycle m_Cycle;
     public Transform[]    neutralFaces;
     public Transform[]    aggroFaces;
 

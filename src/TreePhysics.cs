@@ -56,7 +56,6 @@ public class TreePhysics : SoftPhysicsObject
             // Leans away from the hit side by up to collisionBend degrees.
             var t_BendAngle = -m_PreviousCollision.x * collisionBend;
             m_SideAngle                 = Mathf.Lerp(m_SideAngle, t_BendAngle, Time.deltaTime * 3);
-            var t_Influence = m_PreviousCollision.magnitude;
             t_ExtraCollisionRustleValue = Mathf.PerlinNoise(m_RandomAnimationOffset + Time.time * collisionRustleSpeed, 0f) - 0.5f;
 
         }
