@@ -216,16 +216,16 @@ public class EnemyBehaviourPatrol : EnemyBehaviourBase
     /// </summary>
     private int FindClosestPointIdxOnPatrol(Vector3 p_Position)
     {
-        var t_PathLengthSquared = 999999.9f;
-        var t_ClosestPointIdx  = -1;
+        var t_ClosestDistanceSquared = 999999.9f;
+        var t_ClosestPointIdx        = -1;
 
         for (var i = 0; i < points.Length; i++)
         {
             var t_Distance = (p_Position - GetWorldPoint(i)).sqrMagnitude;
-            if (t_Distance < t_PathLengthSquared)
+            if (t_Distance < t_ClosestDistanceSquared)
             {
-                t_PathLengthSquared = t_Distance;
-                t_ClosestPointIdx  = i;
+                t_ClosestDistanceSquared = t_Distance;
+                t_ClosestPointIdx        = i;
             }
         }
 

@@ -9,16 +9,16 @@ public class PlayerBehaviourHuman : PlayerBehaviourBase
     public override IEnumerator Update_DefaultState()
     {
         var t_Input = m_PlayerCharacter.GetInputMoveVector();
-        var t_Velocity = 1f;
+        var t_Sprint = 1f;
 
         if (m_PlayerCharacter.IsSprinting())
         {
             m_PlayerCharacter.currentStamina -= Time.fixedDeltaTime;
-            t_Velocity = m_PlayerCharacter.runModifier;
+            t_Sprint = m_PlayerCharacter.runModifier;
         }
 
         // Normalised input keeps diagonal moves from being faster.
-        m_PlayerCharacter.m_Velocity = t_Input.normalized * m_PlayerCharacter.moveVelocity * t_Velocity;
+        m_PlayerCharacter.m_Velocity = t_Input.normalized * m_PlayerCharacter.moveVelocity * t_Sprint;
         
         if (m_PlayerCharacter.agent)
         {

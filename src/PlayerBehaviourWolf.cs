@@ -173,12 +173,12 @@ public class PlayerBehaviourWolf : PlayerBehaviourBase
 
         float t_SmallestDistance = 999999.9f;
         EnemyBase t_Enemy = null;
-        foreach (EnemyBase t_Body in t_FoundEnemies)
+        foreach (EnemyBase t_FoundEnemy in t_FoundEnemies)
         {
-            if (m_PlayerCharacter.TargetCharacterBaseWithinSqRange(t_Body, t_SmallestDistance))
+            if (m_PlayerCharacter.TargetCharacterBaseWithinSqRange(t_FoundEnemy, t_SmallestDistance))
             {
-                t_SmallestDistance = (transform.position - t_Body.transform.position).sqrMagnitude;
-                t_Enemy = t_Body;
+                t_SmallestDistance = (transform.position - t_FoundEnemy.transform.position).sqrMagnitude;
+                t_Enemy = t_FoundEnemy;
             }
         }
 
